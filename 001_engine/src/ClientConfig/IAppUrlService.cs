@@ -1,0 +1,20 @@
+using Com.Lego.Flipper.Windows.ClientRpcApi.Models;
+
+namespace Com.Lego.Flipper.Windows.Configuration
+{
+    public interface IAppUrlService
+    {
+        void Initialise(string bootUrl, string appId, string defaultLanguage, int webServerPort,
+            SentryEnabled sentryEnabled, string fullVersion);
+
+        string BootUrl
+        {
+            get;
+        }
+
+        string DebugUrl
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Com.Lego.Flipper.Windows.ClientRpcApi.Models {
+    using Newtonsoft.Json;
+
+    public enum ClientApiV1HttpPostRequestEnum {
+        V1SentryEnabled,
+    }
+}

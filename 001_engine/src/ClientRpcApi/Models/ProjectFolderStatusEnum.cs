@@ -1,0 +1,9 @@
+namespace Com.Lego.Flipper.Windows.ClientRpcApi.Models {
+    using Newtonsoft.Json;
+
+    public enum ProjectFolderStatusEnum {
+        Missing,
+        NeedsMigration,
+        Ok,
+    }
+}

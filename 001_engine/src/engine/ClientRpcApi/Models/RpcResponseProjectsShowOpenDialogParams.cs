@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace Com.Lego.Flipper.Windows.ClientRpcApi.Models
+{
+    public class RpcResponseProjectsShowOpenDialogParams
+    {
+        public static Dictionary<string, object> FromJson(string json) => JsonConvert.DeserializeObject<Dictionary<string, object>>(json, Converter.Settings);
+    }
+}
