@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using System.Threading.Tasks;
 using Com.Lego.Flipper.Windows.ClientRpcApi.Models;
-using Com.Lego.Flipper.Windows.Extensions;
 using Com.Lego.Flipper.Windows.UI;
 using Com.Lego.Flipper.Windows.Util;
 

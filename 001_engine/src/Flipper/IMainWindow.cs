@@ -35,7 +35,7 @@ namespace Com.Lego.Flipper.Windows
         }
 
         void ToggleDebugTools();
-        void Reload(bool force);
+        void Reload(bool reloadLocal);
         void EnableLogging(ILogger logger, IAppMonitoring appMonitor);
         void MoveIntoForeground();
     }

@@ -86,7 +86,7 @@ namespace Com.Lego.Flipper.Windows.Content.Providers
 
             public bool Exists => true;
             public long Length => _json.Length;
-            public string PhysicalPath => _fileInfo.PhysicalPath;
+            public string PhysicalPath => null;
             public string Name => _fileInfo.Name;
             public System.DateTimeOffset LastModified => _fileInfo.LastModified;
             public bool IsDirectory => false;

@@ -2,7 +2,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Com.Lego.Flipper.Windows.Rpc
 {
-    internal interface IJsonRpcPacket
+    public interface IJsonRpcPacket
     {
         JsonRpcPacketKind Kind { get; }
         JValue Id { get; }

@@ -10,11 +10,12 @@ using Windows.ApplicationModel.DataTransfer;
 using Windows.Storage;
 using Com.Lego.Flipper.Windows.ClientRpcApi.Models;
 using Com.Lego.Flipper.Windows.I18n;
-using Com.Lego.Flipper.Windows.I18n.IAppText;
-using Com.Lego.Flipper.Windows.I18n.IAppText.IMenu;
+using static Com.Lego.Flipper.Windows.I18n.IAppText;
+using static Com.Lego.Flipper.Windows.I18n.IAppText.IMenu;
 using Com.Lego.Flipper.Windows.Util;
 using MenuItem = System.Windows.Controls.MenuItem;
 using Application = System.Windows.Application;
+using DataTransferManagerHelper = Windows.ApplicationModel.DataTransfer.DataTransferManagerInterop;
 
 namespace Com.Lego.Flipper.Windows.UI
 {

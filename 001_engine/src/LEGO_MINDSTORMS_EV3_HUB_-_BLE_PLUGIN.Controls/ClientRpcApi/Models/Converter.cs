@@ -631,4 +631,537 @@ namespace Com.Lego.Flipper.Windows.ClientRpcApi.Models
 
         public static readonly AppPermissionRequestStatusEnumConverter Singleton = new AppPermissionRequestStatusEnumConverter();
     }
+
+    internal class ClientApiNotificationEnumConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => t == typeof(ClientApiNotificationEnum) || t == typeof(ClientApiNotificationEnum?);
+
+        public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null) return null;
+            var value = serializer.Deserialize<string>(reader);
+            switch (value)
+            {
+                case "/audio/levelupdate":
+                    return ClientApiNotificationEnum.AudioLevelupdate;
+                case "/configuration/changed":
+                    return ClientApiNotificationEnum.ConfigurationChanged;
+                case "/content/codestackrequest":
+                    return ClientApiNotificationEnum.ContentCodestackrequest;
+                case "/content/contentdeleted":
+                    return ClientApiNotificationEnum.ContentContentdeleted;
+                case "/content/contentrestored":
+                    return ClientApiNotificationEnum.ContentContentrestored;
+                case "device/appPermissionsChanged":
+                    return ClientApiNotificationEnum.DeviceAppPermissionsChanged;
+                case "gamepad/connected":
+                    return ClientApiNotificationEnum.GamepadConnected;
+                case "gamepad/disconnected":
+                    return ClientApiNotificationEnum.GamepadDisconnected;
+                case "gamepad/snapshot":
+                    return ClientApiNotificationEnum.GamepadSnapshot;
+                case "/host/keyboardOverlay":
+                    return ClientApiNotificationEnum.HostKeyboardOverlay;
+                case "/host/lifecycle/background":
+                    return ClientApiNotificationEnum.HostLifecycleBackground;
+                case "/host/lifecycle/didBecomeActive":
+                    return ClientApiNotificationEnum.HostLifecycleDidBecomeActive;
+                case "/host/lifecycle/foreground":
+                    return ClientApiNotificationEnum.HostLifecycleForeground;
+                case "/hub/connected":
+                    return ClientApiNotificationEnum.HubConnected;
+                case "/hub/connecting":
+                    return ClientApiNotificationEnum.HubConnecting;
+                case "/hub/connectionfailed":
+                    return ClientApiNotificationEnum.HubConnectionfailed;
+                case "/hub/devicefound":
+                    return ClientApiNotificationEnum.HubDevicefound;
+                case "/hub/didReceiveMessage":
+                    return ClientApiNotificationEnum.HubDidReceiveMessage;
+                case "/hub/disconnected":
+                    return ClientApiNotificationEnum.HubDisconnected;
+                case "/hub/scanningstopped":
+                    return ClientApiNotificationEnum.HubScanningstopped;
+                case "/menu/itemClicked":
+                    return ClientApiNotificationEnum.MenuItemClicked;
+                case "/menu/navigateHistory":
+                    return ClientApiNotificationEnum.MenuNavigateHistory;
+                case "/projects/moved":
+                    return ClientApiNotificationEnum.ProjectsMoved;
+                case "/projects/opennotification":
+                    return ClientApiNotificationEnum.ProjectsOpennotification;
+                case "/python/paste":
+                    return ClientApiNotificationEnum.PythonPaste;
+                case "/python/presskeyboardbutton":
+                    return ClientApiNotificationEnum.PythonPresskeyboardbutton;
+            }
+            throw new Exception("Cannot unmarshal type ClientApiNotificationEnum");
+        }
+
+        public override void WriteJson(JsonWriter writer, object untypedValue, JsonSerializer serializer)
+        {
+            if (untypedValue == null)
+            {
+                serializer.Serialize(writer, null);
+                return;
+            }
+            var value = (ClientApiNotificationEnum)untypedValue;
+            switch (value)
+            {
+                case ClientApiNotificationEnum.AudioLevelupdate:
+                    serializer.Serialize(writer, "/audio/levelupdate");
+                    return;
+                case ClientApiNotificationEnum.ConfigurationChanged:
+                    serializer.Serialize(writer, "/configuration/changed");
+                    return;
+                case ClientApiNotificationEnum.ContentCodestackrequest:
+                    serializer.Serialize(writer, "/content/codestackrequest");
+                    return;
+                case ClientApiNotificationEnum.ContentContentdeleted:
+                    serializer.Serialize(writer, "/content/contentdeleted");
+                    return;
+                case ClientApiNotificationEnum.ContentContentrestored:
+                    serializer.Serialize(writer, "/content/contentrestored");
+                    return;
+                case ClientApiNotificationEnum.DeviceAppPermissionsChanged:
+                    serializer.Serialize(writer, "device/appPermissionsChanged");
+                    return;
+                case ClientApiNotificationEnum.GamepadConnected:
+                    serializer.Serialize(writer, "gamepad/connected");
+                    return;
+                case ClientApiNotificationEnum.GamepadDisconnected:
+                    serializer.Serialize(writer, "gamepad/disconnected");
+                    return;
+                case ClientApiNotificationEnum.GamepadSnapshot:
+                    serializer.Serialize(writer, "gamepad/snapshot");
+                    return;
+                case ClientApiNotificationEnum.HostKeyboardOverlay:
+                    serializer.Serialize(writer, "/host/keyboardOverlay");
+                    return;
+                case ClientApiNotificationEnum.HostLifecycleBackground:
+                    serializer.Serialize(writer, "/host/lifecycle/background");
+                    return;
+                case ClientApiNotificationEnum.HostLifecycleDidBecomeActive:
+                    serializer.Serialize(writer, "/host/lifecycle/didBecomeActive");
+                    return;
+                case ClientApiNotificationEnum.HostLifecycleForeground:
+                    serializer.Serialize(writer, "/host/lifecycle/foreground");
+                    return;
+                case ClientApiNotificationEnum.HubConnected:
+                    serializer.Serialize(writer, "/hub/connected");
+                    return;
+                case ClientApiNotificationEnum.HubConnecting:
+                    serializer.Serialize(writer, "/hub/connecting");
+                    return;
+                case ClientApiNotificationEnum.HubConnectionfailed:
+                    serializer.Serialize(writer, "/hub/connectionfailed");
+                    return;
+                case ClientApiNotificationEnum.HubDevicefound:
+                    serializer.Serialize(writer, "/hub/devicefound");
+                    return;
+                case ClientApiNotificationEnum.HubDidReceiveMessage:
+                    serializer.Serialize(writer, "/hub/didReceiveMessage");
+                    return;
+                case ClientApiNotificationEnum.HubDisconnected:
+                    serializer.Serialize(writer, "/hub/disconnected");
+                    return;
+                case ClientApiNotificationEnum.HubScanningstopped:
+                    serializer.Serialize(writer, "/hub/scanningstopped");
+                    return;
+                case ClientApiNotificationEnum.MenuItemClicked:
+                    serializer.Serialize(writer, "/menu/itemClicked");
+                    return;
+                case ClientApiNotificationEnum.MenuNavigateHistory:
+                    serializer.Serialize(writer, "/menu/navigateHistory");
+                    return;
+                case ClientApiNotificationEnum.ProjectsMoved:
+                    serializer.Serialize(writer, "/projects/moved");
+                    return;
+                case ClientApiNotificationEnum.ProjectsOpennotification:
+                    serializer.Serialize(writer, "/projects/opennotification");
+                    return;
+                case ClientApiNotificationEnum.PythonPaste:
+                    serializer.Serialize(writer, "/python/paste");
+                    return;
+                case ClientApiNotificationEnum.PythonPresskeyboardbutton:
+                    serializer.Serialize(writer, "/python/presskeyboardbutton");
+                    return;
+            }
+            throw new Exception("Cannot marshal type ClientApiNotificationEnum");
+        }
+
+        public static readonly ClientApiNotificationEnumConverter Singleton = new ClientApiNotificationEnumConverter();
+    }
+
+    internal class DeviceTypeEnumConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => t == typeof(DeviceTypeEnum) || t == typeof(DeviceTypeEnum?);
+
+        public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null) return null;
+            var value = serializer.Deserialize<string>(reader);
+            switch (value)
+            {
+                case "desktop":
+                    return DeviceTypeEnum.Desktop;
+                case "phone":
+                    return DeviceTypeEnum.Phone;
+                case "tablet":
+                    return DeviceTypeEnum.Tablet;
+            }
+            throw new Exception("Cannot unmarshal type DeviceTypeEnum");
+        }
+
+        public override void WriteJson(JsonWriter writer, object untypedValue, JsonSerializer serializer)
+        {
+            if (untypedValue == null)
+            {
+                serializer.Serialize(writer, null);
+                return;
+            }
+            var value = (DeviceTypeEnum)untypedValue;
+            switch (value)
+            {
+                case DeviceTypeEnum.Desktop:
+                    serializer.Serialize(writer, "desktop");
+                    return;
+                case DeviceTypeEnum.Phone:
+                    serializer.Serialize(writer, "phone");
+                    return;
+                case DeviceTypeEnum.Tablet:
+                    serializer.Serialize(writer, "tablet");
+                    return;
+            }
+            throw new Exception("Cannot marshal type DeviceTypeEnum");
+        }
+
+        public static readonly DeviceTypeEnumConverter Singleton = new DeviceTypeEnumConverter();
+    }
+
+    internal class PlatformTypeEnumConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => t == typeof(PlatformTypeEnum) || t == typeof(PlatformTypeEnum?);
+
+        public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null) return null;
+            var value = serializer.Deserialize<string>(reader);
+            switch (value)
+            {
+                case "android":
+                    return PlatformTypeEnum.Android;
+                case "chrome":
+                    return PlatformTypeEnum.Chrome;
+                case "electron":
+                    return PlatformTypeEnum.Electron;
+                case "":
+                    return PlatformTypeEnum.Empty;
+                case "ios":
+                    return PlatformTypeEnum.Ios;
+                case "macos":
+                    return PlatformTypeEnum.Macos;
+                case "macosappstore":
+                    return PlatformTypeEnum.Macosappstore;
+                case "web":
+                    return PlatformTypeEnum.Web;
+                case "win10i":
+                    return PlatformTypeEnum.Win10I;
+                case "win10s":
+                    return PlatformTypeEnum.Win10S;
+            }
+            throw new Exception("Cannot unmarshal type PlatformTypeEnum");
+        }
+
+        public override void WriteJson(JsonWriter writer, object untypedValue, JsonSerializer serializer)
+        {
+            if (untypedValue == null)
+            {
+                serializer.Serialize(writer, null);
+                return;
+            }
+            var value = (PlatformTypeEnum)untypedValue;
+            switch (value)
+            {
+                case PlatformTypeEnum.Android:
+                    serializer.Serialize(writer, "android");
+                    return;
+                case PlatformTypeEnum.Chrome:
+                    serializer.Serialize(writer, "chrome");
+                    return;
+                case PlatformTypeEnum.Electron:
+                    serializer.Serialize(writer, "electron");
+                    return;
+                case PlatformTypeEnum.Empty:
+                    serializer.Serialize(writer, "");
+                    return;
+                case PlatformTypeEnum.Ios:
+                    serializer.Serialize(writer, "ios");
+                    return;
+                case PlatformTypeEnum.Macos:
+                    serializer.Serialize(writer, "macos");
+                    return;
+                case PlatformTypeEnum.Macosappstore:
+                    serializer.Serialize(writer, "macosappstore");
+                    return;
+                case PlatformTypeEnum.Web:
+                    serializer.Serialize(writer, "web");
+                    return;
+                case PlatformTypeEnum.Win10I:
+                    serializer.Serialize(writer, "win10i");
+                    return;
+                case PlatformTypeEnum.Win10S:
+                    serializer.Serialize(writer, "win10s");
+                    return;
+            }
+            throw new Exception("Cannot marshal type PlatformTypeEnum");
+        }
+
+        public static readonly PlatformTypeEnumConverter Singleton = new PlatformTypeEnumConverter();
+    }
+
+    internal class ProjectFolderStatusEnumConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => t == typeof(ProjectFolderStatusEnum) || t == typeof(ProjectFolderStatusEnum?);
+
+        public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null) return null;
+            var value = serializer.Deserialize<string>(reader);
+            switch (value)
+            {
+                case "missing":
+                    return ProjectFolderStatusEnum.Missing;
+                case "needsMigration":
+                    return ProjectFolderStatusEnum.NeedsMigration;
+                case "ok":
+                    return ProjectFolderStatusEnum.Ok;
+            }
+            throw new Exception("Cannot unmarshal type ProjectFolderStatusEnum");
+        }
+
+        public override void WriteJson(JsonWriter writer, object untypedValue, JsonSerializer serializer)
+        {
+            if (untypedValue == null)
+            {
+                serializer.Serialize(writer, null);
+                return;
+            }
+            var value = (ProjectFolderStatusEnum)untypedValue;
+            switch (value)
+            {
+                case ProjectFolderStatusEnum.Missing:
+                    serializer.Serialize(writer, "missing");
+                    return;
+                case ProjectFolderStatusEnum.NeedsMigration:
+                    serializer.Serialize(writer, "needsMigration");
+                    return;
+                case ProjectFolderStatusEnum.Ok:
+                    serializer.Serialize(writer, "ok");
+                    return;
+            }
+            throw new Exception("Cannot marshal type ProjectFolderStatusEnum");
+        }
+
+        public static readonly ProjectFolderStatusEnumConverter Singleton = new ProjectFolderStatusEnumConverter();
+    }
+
+    internal class MenuBarItemEnumConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => t == typeof(MenuBarItemEnum) || t == typeof(MenuBarItemEnum?);
+
+        public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null) return null;
+            var value = serializer.Deserialize<string>(reader);
+            switch (value)
+            {
+                case "checkForUpdate":
+                    return MenuBarItemEnum.CheckForUpdate;
+                case "help":
+                    return MenuBarItemEnum.Help;
+                case "moveTo":
+                    return MenuBarItemEnum.MoveTo;
+                case "newProject":
+                    return MenuBarItemEnum.NewProject;
+                case "openProject":
+                    return MenuBarItemEnum.OpenProject;
+                case "saveAs":
+                    return MenuBarItemEnum.SaveAs;
+                case "settings":
+                    return MenuBarItemEnum.Settings;
+                case "share":
+                    return MenuBarItemEnum.Share;
+            }
+            throw new Exception("Cannot unmarshal type MenuBarItemEnum");
+        }
+
+        public override void WriteJson(JsonWriter writer, object untypedValue, JsonSerializer serializer)
+        {
+            if (untypedValue == null)
+            {
+                serializer.Serialize(writer, null);
+                return;
+            }
+            var value = (MenuBarItemEnum)untypedValue;
+            switch (value)
+            {
+                case MenuBarItemEnum.CheckForUpdate:
+                    serializer.Serialize(writer, "checkForUpdate");
+                    return;
+                case MenuBarItemEnum.Help:
+                    serializer.Serialize(writer, "help");
+                    return;
+                case MenuBarItemEnum.MoveTo:
+                    serializer.Serialize(writer, "moveTo");
+                    return;
+                case MenuBarItemEnum.NewProject:
+                    serializer.Serialize(writer, "newProject");
+                    return;
+                case MenuBarItemEnum.OpenProject:
+                    serializer.Serialize(writer, "openProject");
+                    return;
+                case MenuBarItemEnum.SaveAs:
+                    serializer.Serialize(writer, "saveAs");
+                    return;
+                case MenuBarItemEnum.Settings:
+                    serializer.Serialize(writer, "settings");
+                    return;
+                case MenuBarItemEnum.Share:
+                    serializer.Serialize(writer, "share");
+                    return;
+            }
+            throw new Exception("Cannot marshal type MenuBarItemEnum");
+        }
+
+        public static readonly MenuBarItemEnumConverter Singleton = new MenuBarItemEnumConverter();
+    }
+
+    internal class AppPermissionStatusEnumConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => t == typeof(AppPermissionStatusEnum) || t == typeof(AppPermissionStatusEnum?);
+
+        public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null) return null;
+            var value = serializer.Deserialize<string>(reader);
+            switch (value)
+            {
+                case "denied":
+                    return AppPermissionStatusEnum.Denied;
+                case "granted":
+                    return AppPermissionStatusEnum.Granted;
+                case "unknown":
+                    return AppPermissionStatusEnum.Unknown;
+                case "unset":
+                    return AppPermissionStatusEnum.Unset;
+            }
+            throw new Exception("Cannot unmarshal type AppPermissionStatusEnum");
+        }
+
+        public override void WriteJson(JsonWriter writer, object untypedValue, JsonSerializer serializer)
+        {
+            if (untypedValue == null)
+            {
+                serializer.Serialize(writer, null);
+                return;
+            }
+            var value = (AppPermissionStatusEnum)untypedValue;
+            switch (value)
+            {
+                case AppPermissionStatusEnum.Denied:
+                    serializer.Serialize(writer, "denied");
+                    return;
+                case AppPermissionStatusEnum.Granted:
+                    serializer.Serialize(writer, "granted");
+                    return;
+                case AppPermissionStatusEnum.Unknown:
+                    serializer.Serialize(writer, "unknown");
+                    return;
+                case AppPermissionStatusEnum.Unset:
+                    serializer.Serialize(writer, "unset");
+                    return;
+            }
+            throw new Exception("Cannot marshal type AppPermissionStatusEnum");
+        }
+
+        public static readonly AppPermissionStatusEnumConverter Singleton = new AppPermissionStatusEnumConverter();
+    }
+
+    internal class SentryEnabledConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => t == typeof(SentryEnabled) || t == typeof(SentryEnabled?);
+
+        public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null) return null;
+            var value = serializer.Deserialize<string>(reader);
+            switch (value)
+            {
+                case "0":
+                    return SentryEnabled.The0;
+                case "1":
+                    return SentryEnabled.The1;
+            }
+            throw new Exception("Cannot unmarshal type SentryEnabled");
+        }
+
+        public override void WriteJson(JsonWriter writer, object untypedValue, JsonSerializer serializer)
+        {
+            if (untypedValue == null)
+            {
+                serializer.Serialize(writer, null);
+                return;
+            }
+            var value = (SentryEnabled)untypedValue;
+            switch (value)
+            {
+                case SentryEnabled.The0:
+                    serializer.Serialize(writer, "0");
+                    return;
+                case SentryEnabled.The1:
+                    serializer.Serialize(writer, "1");
+                    return;
+            }
+            throw new Exception("Cannot marshal type SentryEnabled");
+        }
+
+        public static readonly SentryEnabledConverter Singleton = new SentryEnabledConverter();
+    }
+
+    internal class ClientApiV1HttpPostRequestEnumConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => t == typeof(ClientApiV1HttpPostRequestEnum) || t == typeof(ClientApiV1HttpPostRequestEnum?);
+
+        public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null) return null;
+            var value = serializer.Deserialize<string>(reader);
+            switch (value)
+            {
+                case "/v1/sentryEnabled":
+                    return ClientApiV1HttpPostRequestEnum.V1SentryEnabled;
+            }
+            throw new Exception("Cannot unmarshal type ClientApiV1HttpPostRequestEnum");
+        }
+
+        public override void WriteJson(JsonWriter writer, object untypedValue, JsonSerializer serializer)
+        {
+            if (untypedValue == null)
+            {
+                serializer.Serialize(writer, null);
+                return;
+            }
+            var value = (ClientApiV1HttpPostRequestEnum)untypedValue;
+            switch (value)
+            {
+                case ClientApiV1HttpPostRequestEnum.V1SentryEnabled:
+                    serializer.Serialize(writer, "/v1/sentryEnabled");
+                    return;
+            }
+            throw new Exception("Cannot marshal type ClientApiV1HttpPostRequestEnum");
+        }
+
+        public static readonly ClientApiV1HttpPostRequestEnumConverter Singleton = new ClientApiV1HttpPostRequestEnumConverter();
+    }
 }

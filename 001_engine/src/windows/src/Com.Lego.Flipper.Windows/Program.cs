@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using CefSharp;
-using CefSharp.Web;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.FileProviders;
@@ -19,8 +18,6 @@ using Com.Lego.Flipper.Windows.Configuration;
 using Com.Lego.Flipper.Windows.ServiceConfiguration;
 using Com.Lego.Flipper.Windows.Content;
 using Com.Lego.Flipper.Windows.Content.Providers;
-using Com.Lego.Flipper.Windows.Modules.Discovery;
-using Com.Lego.Flipper.Windows.Modules.Central;
 using Com.Lego.Flipper.Windows.Projects;
 using Com.Lego.Flipper.Windows.Monitoring;
 using Com.Lego.Flipper.Windows.Util;
@@ -289,7 +286,7 @@ namespace Com.Lego.Flipper.Windows
                     singleInstanceHelper.PublishContactInfo(uri.ToString());
 
                     var appUrlService = host.Services.GetService<IAppUrlService>();
-                    appUrlService.Initialise(splashUrl, appCfg.AppId, appCfg.DefaultLanguage, uri.Port, (SentryHelper.IsSentryEnabled(appData, appCfg) ? SentryEnabled._1 : SentryEnabled._0), appCfg.FullVersion);
+                    appUrlService.Initialise(splashUrl, appCfg.AppId, appCfg.DefaultLanguage, uri.Port, (SentryHelper.IsSentryEnabled(appData, appCfg) ? SentryEnabled.The1 : SentryEnabled.The0), appCfg.FullVersion);
                     
                     Log.Logger.Information("Ready to go - switch to " + appUrlService.BootUrl);
 

@@ -109,7 +109,7 @@ namespace Com.Lego.Flipper.Windows.Content.Providers
 
             public long Length => Entry.Length;
 
-            public string? PhysicalPath => Entry.FullName;
+            public string? PhysicalPath => null;
 
             public string Name => Entry.Name;
 
