@@ -41,6 +41,7 @@ public sealed class TestHost : IAsyncDisposable
     public IServiceProvider Services => App.Services;
     public HttpClient Http { get; }
     public string InstanceName { get; } = "tests-" + Guid.NewGuid();
+    private bool _keepRoot;
 
     private TestHost(string root, Action<IServiceCollection> swap)
     {
@@ -123,12 +124,14 @@ public sealed class TestHost : IAsyncDisposable
     }
 
     // As Program.Bootstrap: content first, then the web application, then projects and argv
-    public static async Task<TestHost> StartAsync(string[] argv = null, Action<IServiceCollection> swap = null, Action<string> beforeStart = null)
+    // A new folder each time, unless root names the folder of an earlier run
+    public static async Task<TestHost> StartAsync(string[] argv = null, Action<IServiceCollection> swap = null, Action<string> beforeStart = null, string root = null)
     {
-        var root = Path.Combine(Path.GetTempPath(), "flipper-tests", Guid.NewGuid().ToString("N"));
+        var keep = root != null;
+        root ??= Path.Combine(Path.GetTempPath(), "flipper-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(root);
         beforeStart?.Invoke(root);
-        var host = new TestHost(root, swap);
+        var host = new TestHost(root, swap) { _keepRoot = keep };
         var contentService = host.Services.GetRequiredService<IContentService>();
         contentService.Initialize();
         await contentService.DeleteLegacyContent();
@@ -182,7 +185,10 @@ public sealed class TestHost : IAsyncDisposable
         Http.Dispose();
         await App.StopAsync();
         await App.DisposeAsync();
-        try { Directory.Delete(Root, true); } catch { }
+        if (!_keepRoot)
+        {
+            try { Directory.Delete(Root, true); } catch { }
+        }
     }
 }
 
