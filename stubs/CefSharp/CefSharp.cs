@@ -17,11 +17,8 @@ namespace CefSharp
 
     public static class Cef
     {
-        public static bool IsInitialized { get; private set; }
-
         public static bool Initialize(CefSettingsBase settings, bool performDependencyCheck)
         {
-            IsInitialized = true;
             return true;
         }
     }
