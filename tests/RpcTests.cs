@@ -112,5 +112,7 @@ public class RpcTests
         Assert.Equal("{\"id\":7,\"result\":3,\"jsonrpc\":\"2.0\"}", response.ToString(Newtonsoft.Json.Formatting.None));
         Assert.Equal("/hub/didReceiveMessage", notification["method"]!.Value<string>());
         Assert.Equal("{\"id\":7,\"error\":{\"code\":0,\"message\":\"failed\"},\"jsonrpc\":\"2.0\"}", error.ToString(Newtonsoft.Json.Formatting.None));
+        Assert.Equal(JsonRpcPacketKind.Response, new JsonRpc20PacketSerializer().Deserialize("{\"jsonrpc\":\"2.0\",\"id\":9,\"result\":{}}").Kind);
+        Assert.Equal(":  (9)", new JsonRpcMicroPacketSerializer().Deserialize("{\"i\":9,\"e\":{\"c\":1,\"m\":\"failed\"}}").ToString());
     }
 }

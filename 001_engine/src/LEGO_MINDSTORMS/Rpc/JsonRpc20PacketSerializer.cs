@@ -35,7 +35,7 @@ namespace Com.Lego.Flipper.Windows.Rpc
                     }
                     else
                     {
-                        return JsonRpcPacketKind.Request;
+                        return JsonRpcPacketKind.Response;
                     }
                 }
             }

@@ -49,7 +49,7 @@ namespace Com.Lego.Flipper.Windows.Rpc
 
             public override string ToString()
             {
-                return $"{Method}: {Payload.ToString(Formatting.None)} ({Id})";
+                return $"{Method}: {Payload?.ToString(Formatting.None)} ({Id})";
             }
         }
 
