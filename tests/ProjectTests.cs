@@ -101,6 +101,25 @@ public class ProjectTests
         await WaitUntil(() => ui.Asked.Contains("share " + other));
     }
 
+    [Fact]
+    public async Task AProjectThatCannotBeWrittenFailsItsSaveAndAFailedMoveKeepsIt()
+    {
+        var ui = new AnsweringUIService();
+        await using var host = await TestHost.StartAsync(swap: s => s.AddSingleton<IUIService>(ui));
+        await using var web = await host.ConnectAsync();
+        ui.MoveToAnswer = Path.Combine(host.Root, "gone");
+        var storage = host.Get<IProjectStorage>();
+        var unwritable = storage.GetFileForPath(Path.Combine(ui.MoveToAnswer, "robot" + ProjectFiles.Extension));
+        var file = ProjectFiles.Create(Path.Combine(host.Root, "in"), "robot" + ProjectFiles.Extension, "p1");
+        host.Get<IProjectService>().HandleFilesDropped(new[] { file });
+
+        Assert.ThrowsAny<IOException>(() => storage.Save(unwritable, new MemoryStream(new byte[] { 1 })));
+        await web.RequestAsync("/projects/move", new { projectId = "p1" });
+        await web.NextAsync(m => m["error"] != null);
+        Assert.True(File.Exists(file));
+        Assert.Equal(file, host.Get<IProjectService>().GetPhysicalPath("p1"));
+    }
+
     private static async Task WaitUntil(Func<bool> condition)
     {
         for (var i = 0; i < 100 && !condition(); i++) await Task.Delay(50);

@@ -237,8 +237,17 @@ namespace Com.Lego.Flipper.Windows.Projects
                     _projectStorage.Delete(proj.File);
 
                     //   Create the new file
+                    var oldFile = proj.File;
                     proj.File = _projectStorage.GetUniqueFile(proj.File.Name, newdir);
-                    DoSaveProject(proj, ms);
+                    try {
+                        DoSaveProject(proj, ms);
+                    } catch {
+                        //   Put the project back where it was
+                        proj.File = oldFile;
+                        ms.Position = 0;
+                        _projectStorage.Save(oldFile, ms);
+                        throw;
+                    }
                 }
             }
         }

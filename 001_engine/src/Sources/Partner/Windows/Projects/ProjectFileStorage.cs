@@ -107,6 +107,7 @@ namespace Com.Lego.Flipper.Windows.Projects
             catch (Exception e)
             {
                 _logger.LogError(e, "Error saving project to disk: " + FilePath(projectFile));
+                throw;
             }
         }
 
