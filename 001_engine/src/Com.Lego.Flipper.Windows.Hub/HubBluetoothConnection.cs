@@ -224,6 +224,12 @@ namespace Com.Lego.Flipper.Windows.Hub
                 {
                     // We could Dispatch this to the UI thread, but we don't need to.
                     var loaded = await _dataReader.LoadAsync(_chunkSize);
+                    if (loaded == 0)
+                    {
+                        // The remote side closed the stream
+                        Disconnect();
+                        break;
+                    }
                     var data = new byte[loaded];
                     _dataReader.ReadBytes(data);
 

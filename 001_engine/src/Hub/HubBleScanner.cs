@@ -79,7 +79,7 @@ namespace Com.Lego.Flipper.Windows.Hub
                     if (string.IsNullOrEmpty(deviceFound.Name))
                     {
                         var device = await BluetoothLEDevice.FromBluetoothAddressAsync(e.BluetoothAddress);
-                        deviceFound.Name = device.Name;
+                        deviceFound.Name = device?.Name;
                     }
 
                     _seen.TryAdd(e.BluetoothAddress, deviceFound);

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Windows.ApplicationModel.DataTransfer;
+using Windows.Foundation;
 using Windows.Storage;
 using Com.Lego.Flipper.Windows.ClientRpcApi.Models;
 using Com.Lego.Flipper.Windows.I18n;
@@ -222,8 +223,10 @@ namespace Com.Lego.Flipper.Windows.UI
                 var hwnd = (new System.Windows.Interop.WindowInteropHelper(mainWindow)).Handle;
                 
                 var dataTransferManager = DataTransferManagerHelper.GetForWindow(hwnd);
-                dataTransferManager.DataRequested += async (sender, e) =>
+                TypedEventHandler<DataTransferManager, DataRequestedEventArgs> onDataRequested = null;
+                onDataRequested = async (sender, e) =>
                 {
+                    sender.DataRequested -= onDataRequested;
                     var request = e.Request;
                     request.Data.Properties.Title = Path.GetFileName(projectPath);
                     request.Data.Properties.Description = "";
@@ -241,6 +244,7 @@ namespace Com.Lego.Flipper.Windows.UI
                         deferral.Complete();
                     }
                 };
+                dataTransferManager.DataRequested += onDataRequested;
                 
                 DataTransferManagerHelper.ShowShareUIForWindow(hwnd);
             });

@@ -18,15 +18,18 @@ namespace Com.Lego.Flipper.Windows.Util
             foreach (var vendor in key.GetSubKeyNames())
             {
                 var vendorKey = key.OpenSubKey(vendor);
-                var deviceKey = vendorKey?.OpenSubKey(vendorKey.GetSubKeyNames().FirstOrDefault() ?? "na");
-                var paramsKey = deviceKey?.OpenSubKey("Device Parameters");
-
-                var port = paramsKey?.GetValue("PortName") as string;
-                if (port != null && portNames.Contains(port))
+                foreach (var instance in vendorKey?.GetSubKeyNames() ?? new string[0])
                 {
-                    var deviceId = (deviceKey?.GetValue("HardwareID") as string[])?.FirstOrDefault();
-                    var description = deviceKey?.GetValue("FriendlyName") as string;
-                    devices.Add(new UsbDeviceInfo(port, deviceId ?? "", description ?? ""));
+                    var deviceKey = vendorKey.OpenSubKey(instance);
+                    var paramsKey = deviceKey?.OpenSubKey("Device Parameters");
+
+                    var port = paramsKey?.GetValue("PortName") as string;
+                    if (port != null && portNames.Contains(port))
+                    {
+                        var deviceId = (deviceKey?.GetValue("HardwareID") as string[])?.FirstOrDefault();
+                        var description = deviceKey?.GetValue("FriendlyName") as string;
+                        devices.Add(new UsbDeviceInfo(port, deviceId ?? "", description ?? ""));
+                    }
                 }
             }
 
