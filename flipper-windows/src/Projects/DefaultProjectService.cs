@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Com.Lego.Flipper.Windows.Util;
 using Microsoft.Extensions.Logging;
-using Nanoid;
+using NanoidDotNet;
 using Newtonsoft.Json;
 using Com.Lego.Flipper.Windows.Monitoring;
 
@@ -327,7 +327,7 @@ namespace Com.Lego.Flipper.Windows.Projects
         private string GetNanoId() {
             string id;
             do {
-                id = Nanoid.Nanoid.Generate("_-0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ", 12);
+                id = Nanoid.Generate("_-0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ", 12);
             } while (_projects.ContainsKey(id));
             return id;
         }
