@@ -7,7 +7,6 @@ using Com.Lego.Flipper.Windows.ClientRpcApi.Models;
 using Com.Lego.Flipper.Windows.Monitoring;
 using Com.Lego.Flipper.Windows.Rpc;
 using Microsoft.Extensions.Logging;
-using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 
 namespace Com.Lego.Flipper.Windows.ClientRpc;
@@ -71,8 +70,7 @@ internal class DefaultClientRpcConnectionFactory : IClientRpcConnectionFactory
             }
             catch (Exception e)
             {
-                var info = $"WebSocket died badly";
-                _logger.LogWarning(e, info);
+                _logger.LogWarning(e, "WebSocket died badly");
                 _appMonitoring.Capture(e);
             }
         }

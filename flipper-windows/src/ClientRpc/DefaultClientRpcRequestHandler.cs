@@ -61,8 +61,7 @@ internal class DefaultClientRpcRequestHandler : IClientRpcRequestHandler
             }
             catch (Exception ex)
             {
-                string message = "RPI call failed: " + req.Method;
-                _logger.LogError(ex, message);
+                _logger.LogError(ex, "RPI call failed: " + req.Method);
                 _appMonitoring.Capture(ex);
 
                 await connection.SendErrorAsync(req, ex.Message);

@@ -301,8 +301,7 @@ internal class ClientRpcHubRequestHandler : IClientRpcSubsystemRequestHandler
 
         if (payload == null)
         {
-            string message = $"Hub send failed ({wrapper.Id}): invalid payload";
-            await connection.SendErrorAsync(req, message);
+            await connection.SendErrorAsync(req, $"Hub send failed ({wrapper.Id}): invalid payload");
             return;
         }
 

@@ -45,8 +45,7 @@ namespace Com.Lego.Flipper.Windows.Rpc
 
         public string Serialize(IJsonRpcPacket req)
         {
-            var req2 = FlipperifyPacket(req);
-            return _wrappedSerializer.Serialize(req2);
+            return _wrappedSerializer.Serialize(FlipperifyPacket(req));
         }
 
         class FlipperRequestParams

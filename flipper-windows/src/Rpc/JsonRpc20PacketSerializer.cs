@@ -4,9 +4,7 @@ using System;
 
 namespace Com.Lego.Flipper.Windows.Rpc
 {
-    using System.Reflection.Metadata.Ecma335;
     using Com.Lego.Flipper.Windows.ClientRpcApi.Models;
-    using Newtonsoft.Json;
 
     class JsonRpc20PacketSerializer : IJsonRpcPacketSerializer
     {
@@ -109,9 +107,7 @@ namespace Com.Lego.Flipper.Windows.Rpc
 
         public string Serialize(IJsonRpcPacket resp)
         {
-            var respObj = BuildRpcObject(resp);
-
-            return JObject.FromObject(respObj).ToString(Formatting.None);
+            return JObject.FromObject(BuildRpcObject(resp)).ToString(Formatting.None);
         }
     }
 }

@@ -98,9 +98,7 @@ namespace Com.Lego.Flipper.Windows.Rpc
 
         public string Serialize(IJsonRpcPacket resp)
         {
-            var respObj = BuildRpcObject(resp);
-
-            return JObject.FromObject(respObj).ToString(Formatting.None);
+            return JObject.FromObject(BuildRpcObject(resp)).ToString(Formatting.None);
         }
     }
 }
