@@ -54,7 +54,7 @@ internal class DefaultConfigurationService : IConfigurationService
         var osVersion = Environment.OSVersion.Version;
         var config = new IHostConfiguration
         {
-            CurrentLanguage = _settingsService.GetUserSetting("ui.language", _opts.DefaultLanguage),
+            CurrentLanguage = _settingsService.GetUserSetting(UserSettingsKey.Language, _opts.DefaultLanguage),
             DeviceType = DeviceTypeEnum.Desktop,
             HasUsb = true,
             HostVersion = GetHostVersion(),
@@ -83,11 +83,11 @@ internal class DefaultConfigurationService : IConfigurationService
     {
         try
         {
-            using var mOS = new ManagementObjectSearcher(new SelectQuery("Select * from Win32_ComputerSystem"));
-            foreach (ManagementObject mObject in mOS.Get())
+            using var searcher = new ManagementObjectSearcher(new SelectQuery("Select * from Win32_ComputerSystem"));
+            foreach (ManagementObject computerSystem in searcher.Get())
             {
-                mObject.Get();
-                return $"{mObject["Manufacturer"]} {mObject["Model"]} ({_appEnv.Platform})";
+                computerSystem.Get();
+                return $"{computerSystem["Manufacturer"]} {computerSystem["Model"]} ({_appEnv.Platform})";
             }
         }
         catch

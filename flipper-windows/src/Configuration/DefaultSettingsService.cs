@@ -35,7 +35,7 @@ internal class DefaultSettingsService : ISettingsService
         _opts = options.Value;
         _appMonitoring = appMonitoring;
         _settingsValues = new ConcurrentDictionary<string, object>(_settingSerializer.Load());
-        SetUserSetting<string>("ui.language", GetCurrentLanguage());
+        SetUserSetting<string>(UserSettingsKey.Language, GetCurrentLanguage());
     }
 
     private void Save()
@@ -54,8 +54,7 @@ internal class DefaultSettingsService : ISettingsService
             }
             catch (Exception ex)
             {
-                var message = "Error notifying observers";
-                _logger.LogError(ex, message);
+                _logger.LogError(ex, "Error notifying observers");
                 _appMonitoring.Capture(ex);
             }
         }
@@ -119,7 +118,7 @@ internal class DefaultSettingsService : ISettingsService
 
     private string GetCurrentLanguage()
     {
-        return GetUserSetting("ui.language", GetDefaultLanguage());
+        return GetUserSetting(UserSettingsKey.Language, GetDefaultLanguage());
     }
 
 

@@ -4,7 +4,7 @@ namespace Com.Lego.Flipper.Windows.Configuration
 {
     public interface IAppUrlService
     {
-        void Initialise(string bootUrl, string appId, string defaultLanguage, int webServerPort,
+        void Initialise(string splashUrl, string appId, string defaultLanguage, int webServerPort,
             SentryEnabled sentryEnabled, string fullVersion);
 
         string BootUrl

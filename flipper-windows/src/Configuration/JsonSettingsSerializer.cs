@@ -73,13 +73,13 @@ internal class JsonSettingsSerializer : ISettingsSerializer
     {
         var rawcontent = File.ReadAllText(_opts.LegacyPath);
         var root = JObject.Parse(rawcontent);
-        var eventsToken = root.SelectToken("$.usersettings");
-        var events = new Dictionary<string, object>();
-        foreach (var item in (eventsToken as JObject).Properties())
+        var settingsToken = root.SelectToken("$.usersettings");
+        var settings = new Dictionary<string, object>();
+        foreach (var item in (settingsToken as JObject).Properties())
         {
-            events.Add(item.Name, (item.Value as JObject).Value<object>("value"));
+            settings.Add(item.Name, (item.Value as JObject).Value<object>("value"));
         }
 
-        return events;
+        return settings;
     }
 }

@@ -122,12 +122,12 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
                 _configurationService = configurationService;
                 _clientRpcConnectionManager = clientRpcConnectionManager;
                 _settingsService = settingsService;
-                _currentLanguage = settingsService.GetUserSetting("ui.language", "en-US");
+                _currentLanguage = settingsService.GetUserSetting(UserSettingsKey.Language, "en-US");
             }
 
             public void SettingsChanged()
             {
-                var newLanguage = _settingsService.GetUserSetting("ui.language", "en-US");
+                var newLanguage = _settingsService.GetUserSetting(UserSettingsKey.Language, "en-US");
 
                 if (newLanguage != _currentLanguage)
                 {

@@ -62,7 +62,7 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
             if (mainWindow != null)
             {
                 var devtoolsKey = "host.showdevtools";
-                if (settings.GetUserSetting<bool>("ui.debug", false))
+                if (settings.GetUserSetting<bool>(UserSettingsKey.DebugMode, false))
                 {
                     mainWindow.DebugToolsVisible = settings.GetUserSetting(devtoolsKey, false);
                 }
@@ -71,7 +71,7 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
 
                 mainWindow.Closing += delegate(object _, CancelEventArgs e)
                 {
-                    if (settings.GetUserSetting<bool>("ui.debug", false))
+                    if (settings.GetUserSetting<bool>(UserSettingsKey.DebugMode, false))
                     {
                         settings.SetUserSetting(devtoolsKey, mainWindow.DebugToolsVisible);
                     }
@@ -96,8 +96,8 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
 
             public void SettingsChanged()
             {
-                var lang = _settingsService.GetUserSetting("ui.language", "en-US");
-                var debug = _settingsService.GetUserSetting("ui.debug", false);
+                var lang = _settingsService.GetUserSetting(UserSettingsKey.Language, "en-US");
+                var debug = _settingsService.GetUserSetting(UserSettingsKey.DebugMode, false);
 
                 _textService.SetLanguage(lang);
                 _uIService.MenuUpdateTranslations();
