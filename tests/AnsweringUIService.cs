@@ -39,7 +39,7 @@ public class AnsweringUIService : IUIService
         return Task.CompletedTask;
     }
 
-    public void ShowBluetoothMessageDialogAsync() { }
+    public void ShowBluetoothMessageDialog() { }
 
     public Task<string> GetClipboardContentsAsync() => Task.FromResult(Clipboard);
 }

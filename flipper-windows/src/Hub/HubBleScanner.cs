@@ -26,14 +26,14 @@ namespace Com.Lego.Flipper.Windows.Hub
         private readonly IObserverableHelper<IHubBusScannerObserver> _observers;
         private readonly IFastBleScanner _fastBleScanner;
         private readonly IHostHardwareEnumerator _hostHardwareEnumerator;
-        private readonly IUIService _uIService;
+        private readonly IUIService _uiService;
 
         public HubBleScanner(
             ILoggerFactory loggerFactory,
             IOptions<Options> opts,
             IObserverableHelperFactory observerableHelperFactory,
             IHostHardwareEnumerator hostHardwareEnumerator,
-            IUIService uIService,
+            IUIService uiService,
             IFastBleScanner fastBleScanner)
         {
             _watcher = CreateWatcher();
@@ -41,7 +41,7 @@ namespace Com.Lego.Flipper.Windows.Hub
             _opts = opts.Value;
             _fastBleScanner = fastBleScanner;
             _hostHardwareEnumerator = hostHardwareEnumerator;
-            _uIService = uIService;
+            _uiService = uiService;
         }
 
         private BluetoothLEAdvertisementWatcher CreateWatcher()
@@ -133,7 +133,7 @@ namespace Com.Lego.Flipper.Windows.Hub
                 if (wasEnabled && !isEnabled)
                 {
                     _observers.Notify(o => o.OnScanFailed(ConnectionType));
-                    _uIService.ShowBluetoothMessageDialogAsync();
+                    _uiService.ShowBluetoothMessageDialog();
                 }
 
                 wasEnabled = isEnabled;

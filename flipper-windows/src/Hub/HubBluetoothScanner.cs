@@ -22,7 +22,7 @@ namespace Com.Lego.Flipper.Windows.Hub
 
         private readonly IObserverableHelper<IHubBusScannerObserver> _observers;
         private readonly IHostHardwareEnumerator _hostHardwareEnumerator;
-        private readonly IUIService _uIService;
+        private readonly IUIService _uiService;
 
         public HubBluetoothScanner(
             ILoggerFactory loggerFactory,
@@ -30,14 +30,14 @@ namespace Com.Lego.Flipper.Windows.Hub
             IBluetoothDeviceWatcher watcher,
             IObserverableHelperFactory observerableHelperFactory,
             IHostHardwareEnumerator hostHardwareEnumerator,
-            IUIService uIService)
+            IUIService uiService)
         {
             _logger = loggerFactory.CreateLogger<HubBluetoothScanner>();
             _watcher = watcher;
             _options = options.Value;
             _observers = observerableHelperFactory.Create<HubBluetoothScanner, IHubBusScannerObserver>();
             _hostHardwareEnumerator = hostHardwareEnumerator;
-            _uIService = uIService;
+            _uiService = uiService;
         }
 
         public HubConnectionTypeEnum ConnectionType => HubConnectionTypeEnum.BluetoothClassic;
@@ -55,7 +55,7 @@ namespace Com.Lego.Flipper.Windows.Hub
                 if (wasEnabled && !isEnabled)
                 {
                     _observers.Notify(o => o.OnScanFailed(ConnectionType));
-                    _uIService.ShowBluetoothMessageDialogAsync();
+                    _uiService.ShowBluetoothMessageDialog();
                 }
 
                 wasEnabled = isEnabled;

@@ -57,7 +57,7 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
             settings.AddObserver(observer);
             observer.SettingsChanged();
 
-            var mainWindow = (MainWindow)(app.ApplicationServices.GetService<IMainWindow>() as MainWindow);
+            var mainWindow = app.ApplicationServices.GetService<IMainWindow>() as MainWindow;
 
             if (mainWindow != null)
             {
@@ -84,13 +84,13 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
         class UISettingsObserver : ISettingsObserver
         {
             readonly ISettingsService _settingsService;
-            readonly IUIService _uIService;
+            readonly IUIService _uiService;
             readonly ITextService _textService;
 
-            public UISettingsObserver(ISettingsService settingsService, IUIService uIService, ITextService textService)
+            public UISettingsObserver(ISettingsService settingsService, IUIService uiService, ITextService textService)
             {
                 _settingsService = settingsService;
-                _uIService = uIService;
+                _uiService = uiService;
                 _textService = textService;
             }
 
@@ -100,8 +100,8 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
                 var debug = _settingsService.GetUserSetting(UserSettingsKey.DebugMode, false);
 
                 _textService.SetLanguage(lang);
-                _uIService.MenuUpdateTranslations();
-                _uIService.MenuSetDebugEnabled(debug);
+                _uiService.MenuUpdateTranslations();
+                _uiService.MenuSetDebugEnabled(debug);
             }
         }
 
@@ -133,37 +133,37 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
 
             public void OnMenuItemClicked(string key)
             {
-                var T = _textService.GetKeys<I18n.IAppText.IMenu>();
+                var keys = _textService.GetKeys<I18n.IAppText.IMenu>();
                 switch (key)
                 {
-                    case var ck when ck == T.File.NewProject:
+                    case var ck when ck == keys.File.NewProject:
                         SendClickToWeb(MenuBarItemEnum.NewProject);
                         break;
-                    case var ck when ck == T.File.Open:
+                    case var ck when ck == keys.File.Open:
                         SendClickToWeb(MenuBarItemEnum.OpenProject);
                         break;
-                    case var ck when ck == T.File.MoveTo:
+                    case var ck when ck == keys.File.MoveTo:
                         SendClickToWeb(MenuBarItemEnum.MoveTo);
                         break;
-                    case var ck when ck == T.File.SaveAs:
+                    case var ck when ck == keys.File.SaveAs:
                         SendClickToWeb(MenuBarItemEnum.SaveAs);
                         break;
-                    case var ck when ck == T.File.Share:
+                    case var ck when ck == keys.File.Share:
                         SendClickToWeb(MenuBarItemEnum.Share);
                         break;
-                    case var ck when ck == T.Settings:
+                    case var ck when ck == keys.Settings:
                         SendClickToWeb(MenuBarItemEnum.Settings);
                         break;
-                    case var ck when ck == T.Help.Item:
+                    case var ck when ck == keys.Help.Item:
                         SendClickToWeb(MenuBarItemEnum.Help);
                         break;
-                    case var ck when ck == T.Debug.ToggleDevTools:
+                    case var ck when ck == keys.Debug.ToggleDevTools:
                         _mainWindow.ToggleDebugTools();
                         break;
-                    case var ck when ck == T.Debug.ForceReload:
+                    case var ck when ck == keys.Debug.ForceReload:
                         _mainWindow.Reload(reloadLocal: true);
                         break;
-                    case var ck when ck == T.Debug.Reload:
+                    case var ck when ck == keys.Debug.Reload:
                         _mainWindow.Reload(reloadLocal: true);
                         break;
                 }

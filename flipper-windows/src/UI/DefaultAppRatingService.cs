@@ -24,8 +24,8 @@ namespace Com.Lego.Flipper.Windows.UI
                 var currentDir = new FileInfo(Assembly.GetExecutingAssembly().Location).Directory.FullName;
                 var assembly = Assembly.LoadFrom(Path.Join(currentDir, "flipper-windows.interop.dll"));
                 var appRatingInteropType = assembly.GetType("Com.Lego.Flipper.Windows.Interop.AppRatingInterop");
-                var corerInfo = appRatingInteropType.GetConstructor(Type.EmptyTypes);
-                return corerInfo.Invoke(null);
+                var constructor = appRatingInteropType.GetConstructor(Type.EmptyTypes);
+                return constructor.Invoke(null);
             }
             catch (Exception e)
             {
@@ -37,8 +37,8 @@ namespace Com.Lego.Flipper.Windows.UI
 
         public async Task<AppRatingResult> ShowAppRatingDialog()
         {
-            var iop = GetAppRatingInterop();
-            if (iop == null)
+            var interop = GetAppRatingInterop();
+            if (interop == null)
             {
                 return AppRatingResult.Error;
             }
@@ -47,8 +47,8 @@ namespace Com.Lego.Flipper.Windows.UI
             {
                 try
                 {
-                    var method = iop.GetType().GetMethod("ShowAppRatingDialog");
-                    var task = (Task<int>) method.Invoke(iop, null);
+                    var method = interop.GetType().GetMethod("ShowAppRatingDialog");
+                    var task = (Task<int>) method.Invoke(interop, null);
                     return (AppRatingResult) (await task);
                 }
                 catch (Exception e)

@@ -16,7 +16,6 @@ using static Com.Lego.Flipper.Windows.I18n.IAppText.IMenu;
 using Com.Lego.Flipper.Windows.Util;
 using MenuItem = System.Windows.Controls.MenuItem;
 using Application = System.Windows.Application;
-using DataTransferManagerHelper = Windows.ApplicationModel.DataTransfer.DataTransferManagerInterop;
 
 namespace Com.Lego.Flipper.Windows.UI
 {
@@ -134,7 +133,7 @@ namespace Com.Lego.Flipper.Windows.UI
         public Task<string> ShowSaveAsDialogAsync(string path, string[] exts = null)
         {
             var key = _textService.GetKeys<IFile>().SaveAs;
-            var tsc = new TaskCompletionSource<string>();
+            var tcs = new TaskCompletionSource<string>();
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var dialog = new SaveFileDialog();
@@ -147,16 +146,16 @@ namespace Com.Lego.Flipper.Windows.UI
 
                 var result = dialog.ShowDialog();
                 
-                tsc.SetResult(result is DialogResult.OK or DialogResult.Yes ? dialog.FileName : null);
+                tcs.SetResult(result is DialogResult.OK or DialogResult.Yes ? dialog.FileName : null);
             });
 
-            return tsc.Task;
+            return tcs.Task;
         }
 
         public Task<string[]> ShowOpenDialogAsync()
         {
             var key = _textService.GetKeys<IFile>().Open;
-            var tsc = new TaskCompletionSource<string[]>();
+            var tcs = new TaskCompletionSource<string[]>();
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var dialog = new OpenFileDialog();
@@ -167,16 +166,16 @@ namespace Com.Lego.Flipper.Windows.UI
 
                 var result = dialog.ShowDialog();
                 
-                tsc.SetResult(result is DialogResult.OK or DialogResult.Yes ? dialog.FileNames : null);
+                tcs.SetResult(result is DialogResult.OK or DialogResult.Yes ? dialog.FileNames : null);
             });
 
-            return tsc.Task;
+            return tcs.Task;
         }
 
         public Task<string> ShowOpenSingleDialogAsync(string[] exts)
         {
             var key = _textService.GetKeys<IFile>().Open;
-            var tsc = new TaskCompletionSource<string>();
+            var tcs = new TaskCompletionSource<string>();
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var dialog = new OpenFileDialog();
@@ -187,16 +186,16 @@ namespace Com.Lego.Flipper.Windows.UI
 
                 var result = dialog.ShowDialog();
                 
-                tsc.SetResult(result is DialogResult.OK or DialogResult.Yes ? dialog.FileName : null);
+                tcs.SetResult(result is DialogResult.OK or DialogResult.Yes ? dialog.FileName : null);
             });
 
-            return tsc.Task;
+            return tcs.Task;
         }
 
         public Task<string> ShowMoveToDialogAsync(string initialPath)
         {
             var key = _textService.GetKeys<IFile>().MoveTo;
-            var tsc = new TaskCompletionSource<string>();
+            var tcs = new TaskCompletionSource<string>();
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var dialog = new FolderBrowserDialog
@@ -209,10 +208,10 @@ namespace Com.Lego.Flipper.Windows.UI
 
                 var result = dialog.ShowDialog();
 
-                tsc.SetResult(result is DialogResult.OK or DialogResult.Yes ? dialog.SelectedPath : null);
+                tcs.SetResult(result is DialogResult.OK or DialogResult.Yes ? dialog.SelectedPath : null);
             });
 
-            return tsc.Task;
+            return tcs.Task;
         }
 
         public Task ShowShareDialogAsync(string projectPath)
@@ -222,7 +221,7 @@ namespace Com.Lego.Flipper.Windows.UI
                 var mainWindow = Application.Current.MainWindow;
                 var hwnd = (new System.Windows.Interop.WindowInteropHelper(mainWindow)).Handle;
                 
-                var dataTransferManager = DataTransferManagerHelper.GetForWindow(hwnd);
+                var dataTransferManager = DataTransferManagerInterop.GetForWindow(hwnd);
                 TypedEventHandler<DataTransferManager, DataRequestedEventArgs> onDataRequested = null;
                 onDataRequested = async (sender, e) =>
                 {
@@ -246,12 +245,12 @@ namespace Com.Lego.Flipper.Windows.UI
                 };
                 dataTransferManager.DataRequested += onDataRequested;
                 
-                DataTransferManagerHelper.ShowShareUIForWindow(hwnd);
+                DataTransferManagerInterop.ShowShareUIForWindow(hwnd);
             });
             return Task.CompletedTask;
         }
 
-        public void ShowBluetoothMessageDialogAsync()
+        public void ShowBluetoothMessageDialog()
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -285,16 +284,16 @@ namespace Com.Lego.Flipper.Windows.UI
 
         public Task<string> GetClipboardContentsAsync()
         {
-            var tsc = new TaskCompletionSource<string>();
+            var tcs = new TaskCompletionSource<string>();
 
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var contents = System.Windows.Forms.Clipboard.GetText();
 
-                tsc.SetResult(contents);
+                tcs.SetResult(contents);
             });
 
-            return tsc.Task;
+            return tcs.Task;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Com.Lego.Flipper.Windows.UI
         Task<string> ShowOpenSingleDialogAsync(string[] exts);
         Task<string> ShowMoveToDialogAsync(string initialPath);
         Task ShowShareDialogAsync(string projectPath);
-        void ShowBluetoothMessageDialogAsync();
+        void ShowBluetoothMessageDialog();
 
         Task<string> GetClipboardContentsAsync();
     }
