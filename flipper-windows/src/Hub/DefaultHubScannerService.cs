@@ -47,7 +47,7 @@ internal class DefaultHubScannerService : IHubScannerService, IHubBusScannerObse
         _observers.Add(observer);
     }
     
-    private IHubBusScanner GetScannersForType(HubConnectionTypeEnum type)
+    private IHubBusScanner GetScannerForType(HubConnectionTypeEnum type)
     {
         return _scanners.SingleOrDefault(s => s.ConnectionType == type);
     }
@@ -56,7 +56,7 @@ internal class DefaultHubScannerService : IHubScannerService, IHubBusScannerObse
     {
         _logger.LogInformation($"Enabling scan on {type}");
             
-        var scanner = GetScannersForType(type);
+        var scanner = GetScannerForType(type);
 
         if (!_activeScanners.ContainsKey(scanner.ConnectionType))
         {
@@ -71,7 +71,7 @@ internal class DefaultHubScannerService : IHubScannerService, IHubBusScannerObse
     {
         _logger.LogInformation($"Disabling scan on {type}");
         
-        var scanner = GetScannersForType(type);
+        var scanner = GetScannerForType(type);
 
         if (_activeScanners.ContainsKey(scanner.ConnectionType))
         {

@@ -77,10 +77,10 @@ namespace Com.Lego.Flipper.Windows.ServiceConfiguration
             connectionService.AddObserver(notifyWebOnHubEventsAdapter);
             connectionService.Start();
 
-            var scannerservice = sp.GetService<IHubScannerService>();
-            scannerservice.AddObserver(notifyWebOnHubEventsAdapter);
+            var scannerService = sp.GetService<IHubScannerService>();
+            scannerService.AddObserver(notifyWebOnHubEventsAdapter);
 
-            sp.GetServices<IHubBusScanner>().ToList().ForEach(s => s.AddObserver(scannerservice));
+            sp.GetServices<IHubBusScanner>().ToList().ForEach(s => s.AddObserver(scannerService));
 
             sp.GetService<IBluetoothDeviceWatcher>().Start();
 
