@@ -3,13 +3,11 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
-using CefSharp;
 using Com.Lego.Flipper.Windows.ClientRpcApi;
 using Com.Lego.Flipper.Windows.Monitoring;
 using Com.Lego.Flipper.Windows.Util;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
-using Serilog;
 
 
 namespace Com.Lego.Flipper.Windows.Projects

@@ -35,7 +35,7 @@ namespace Com.Lego.Flipper.Windows.Projects
 
         private readonly IProjectStorage _projectStorage;
 
-        private readonly IProjectFileLoader _projectSerializer;
+        private readonly IProjectFileLoader _projectFileLoader;
 
         private readonly IAppMonitoring _appMonitoring;
 
@@ -53,9 +53,9 @@ namespace Com.Lego.Flipper.Windows.Projects
         private List<string> _initialProjects = new List<string>();
 
 
-        public DefaultProjectService(ILogger<DefaultProjectService> logger, IProjectFileLoader projectSerializer, IProjectStorage projectStorage, IProjectEventHandler projectEventHandler, IJsonHelper jsonHelper, IAppMonitoring appMonitoring) {
+        public DefaultProjectService(ILogger<DefaultProjectService> logger, IProjectFileLoader projectFileLoader, IProjectStorage projectStorage, IProjectEventHandler projectEventHandler, IJsonHelper jsonHelper, IAppMonitoring appMonitoring) {
             _logger = logger;
-            _projectSerializer = projectSerializer;
+            _projectFileLoader = projectFileLoader;
             _projectStorage = projectStorage;
             _projectEventHandler = projectEventHandler;
             _jsonHelper = jsonHelper;
@@ -72,8 +72,7 @@ namespace Com.Lego.Flipper.Windows.Projects
                     }
                 }
             } catch (Exception ex) {
-                var msg = "Failed to load project list";
-                _logger.LogCritical(ex, msg);
+                _logger.LogCritical(ex, "Failed to load project list");
                 _appMonitoring.Capture(ex);
             }
         }
@@ -87,7 +86,7 @@ namespace Com.Lego.Flipper.Windows.Projects
         private async Task<ProjectMetaData> LoadMetaDataAsync(IProjectFile file) {
             try {
                 using (var s = _projectStorage.Load(file)) {
-                    return await _projectSerializer.LoadMetaDataAsync(s);
+                    return await _projectFileLoader.LoadMetaDataAsync(s);
                 }
             } catch (Exception ex) {
                 _logger.LogWarning(ex, "Failed to load project meta data");
@@ -146,7 +145,7 @@ namespace Com.Lego.Flipper.Windows.Projects
             var proj = _projects.GetValueOrDefault(id);
             if (proj != null) {
                 using (var s = _projectStorage.Load(proj.File)) {
-                    return await _projectSerializer.CopyProgramToAsync(s, stream);
+                    return await _projectFileLoader.CopyProgramToAsync(s, stream);
                 }
             }
             return false;
@@ -157,7 +156,7 @@ namespace Com.Lego.Flipper.Windows.Projects
             if (proj != null) {
                 using (var s = _projectStorage.Load(proj.File)) {
                     var overrideObjects = CreateManifestOverride(proj.File);
-                    await _projectSerializer.CopyProjectToAsync(s, stream, overrideObjects);
+                    await _projectFileLoader.CopyProjectToAsync(s, stream, overrideObjects);
                     return true;
                 }
             }

@@ -59,9 +59,9 @@ namespace Com.Lego.Flipper.Windows.Projects
 
         private string RemoveIllegalPathChars(string filename)
         {
-            const string Converter = " ";
+            const string Separator = " ";
 
-            return string.Join(Converter, filename.Split(System.IO.Path.GetInvalidFileNameChars()));
+            return string.Join(Separator, filename.Split(System.IO.Path.GetInvalidFileNameChars()));
         }
 
         private IProjectFile GetUnique(string folder, string name)
@@ -74,9 +74,7 @@ namespace Com.Lego.Flipper.Windows.Projects
 
             while (_fileHelper.Exists(filePath))
             {
-                var dir = folder;
-
-                filePath = Path.Combine(dir, $"{name}-{cnt++}.{_opts.Extension}");
+                filePath = Path.Combine(folder, $"{name}-{cnt++}.{_opts.Extension}");
             }
 
             return new MyProjectFile { FilePath = filePath };
