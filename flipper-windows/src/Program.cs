@@ -53,8 +53,7 @@ namespace Com.Lego.Flipper.Windows
                 try
                 {
                     var variantFileProvider = new DefaultVariantSelectorFileProvider(new DefaultEmbeddedResourceProvider());
-                    var appCfg = variantFileProvider.LoadAppConfig();
-                    return appCfg;
+                    return variantFileProvider.LoadAppConfig();
                 }
                 catch
                 {
@@ -86,7 +85,7 @@ namespace Com.Lego.Flipper.Windows
                 var subprocess = type.GetConstructor(new Type[0]).Invoke(new object[0]);
                 type.GetMethod("Main", new[] { typeof(IEnumerable<string>) }).Invoke(subprocess, new object[] { args });
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
         }

@@ -5,6 +5,7 @@ using Com.Lego.Flipper.Windows.ClientRpcApi.Models;
 using Com.Lego.Flipper.Windows.Configuration;
 using Com.Lego.Flipper.Windows.Util;
 using Microsoft.AspNetCore.Cors;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 
@@ -33,7 +34,7 @@ public class AppConfigController : Controller
     [HttpPost]
     [EnableCors("open")]
     [Route("/v1/sentryEnabled")]
-    public async Task<IActionResult> SentryEanbled()
+    public async Task<IActionResult> SentryEnabled()
     {
         using var reader = new StreamReader(Request.Body, Encoding.UTF8);
         
@@ -41,6 +42,6 @@ public class AppConfigController : Controller
         
         _appData.Set("sentryEnabled", body.Enabled.ToString());
 
-        return StatusCode(200);
+        return StatusCode(StatusCodes.Status200OK);
     }
 }

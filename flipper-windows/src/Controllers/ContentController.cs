@@ -37,7 +37,7 @@ public class ContentController : Controller
         {
             _logger.LogError(e, "Failed to store tmp content");
 
-            return StatusCode(500);
+            return StatusCode(StatusCodes.Status500InternalServerError);
         }
     }
 }

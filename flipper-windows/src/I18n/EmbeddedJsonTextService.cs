@@ -82,9 +82,9 @@ namespace Com.Lego.Flipper.Windows.I18n
 
             static public T Create<T>(EmbeddedJsonTextService owner)
             {
-                object targetInstance = DispatchProxy.Create<T, Proxy>() as object;
+                object targetInstance = DispatchProxy.Create<T, Proxy>();
 
-                var p = (targetInstance as Proxy);
+                var p = targetInstance as Proxy;
 
                 p._owner = owner;
                 p._basename = GetBaseName(typeof(T));

@@ -12,10 +12,10 @@ namespace Com.Lego.Flipper.Windows.Util
             DeviceID = deviceID;
             Description = description;
 
-            var foo = ParsePnpDeviceID(pnpDeviceID);
-            VendorId = foo.vendorId;
-            ProductId = foo.productId;
-            Revision = foo.revision;
+            var ids = ParsePnpDeviceID(pnpDeviceID);
+            VendorId = ids.vendorId;
+            ProductId = ids.productId;
+            Revision = ids.revision;
         }
 
         private static (uint vendorId, uint productId, uint revision) ParsePnpDeviceID(string pnpDeviceId)

@@ -16,9 +16,9 @@ namespace Com.Lego.Flipper.Windows.Content.Providers
         private readonly LinkedList<byte[]> _streamCache = new LinkedList<byte[]>();
         public EmbeddedZipWebContentProvider(string name)
         {
-            var info = System.Reflection.Assembly.GetExecutingAssembly();
-            _resourceName = info.GetManifestResourceNames().FirstOrDefault((n) => { return n.EndsWith(name); });
-            _archive = new ZipArchive(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(_resourceName), ZipArchiveMode.Read);
+            var assembly = System.Reflection.Assembly.GetExecutingAssembly();
+            _resourceName = assembly.GetManifestResourceNames().FirstOrDefault((n) => { return n.EndsWith(name); });
+            _archive = new ZipArchive(assembly.GetManifestResourceStream(_resourceName), ZipArchiveMode.Read);
             var entries = _archive.Entries;
             _dirs = entries.Where(e => e.Name.Length == 0).ToDictionary(d => d.FullName, d => new List<EntryWrapper>());
             _files = new Dictionary<string,EntryWrapper>();
