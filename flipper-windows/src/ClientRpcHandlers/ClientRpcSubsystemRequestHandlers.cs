@@ -125,7 +125,7 @@ internal class ClientRpcContentRequestHandler : IClientRpcSubsystemRequestHandle
 
         await _contentService.WriteResource(data.LocalPath, data.Resource!);
 
-        await connection.SendResponseAsync(req, _jsonHelper.ToJObject(new RpcRequestContentWriteResourceParams()));
+        await connection.SendResponseAsync(req, _jsonHelper.ToJObject(new RpcResponseContentWriteResourceParams()));
     }
 
     private async Task ConfirmDownloadResource(IClientRpcConnection connection, IJsonRpcPacket req)

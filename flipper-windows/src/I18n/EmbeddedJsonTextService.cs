@@ -59,7 +59,8 @@ namespace Com.Lego.Flipper.Windows.I18n
 
             if (file != null && file.Exists)
             {
-                var data = new StreamReader(file.CreateReadStream()).ReadToEnd();
+                using var reader = new StreamReader(file.CreateReadStream());
+                var data = reader.ReadToEnd();
 
                 RecurseJsonFile(dest, new string[0], JObject.Parse(data));
             }

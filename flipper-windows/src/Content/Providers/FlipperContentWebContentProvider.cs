@@ -26,7 +26,7 @@ namespace Com.Lego.Flipper.Windows.Content.Providers
 
         public IDirectoryContents GetDirectoryContents(string subpath)
         {
-            return _fileProvider.GetDirectoryContents(subpath.Replace("/content", ""));
+            return _fileProvider.GetDirectoryContents(subpath.StartsWith("/content") ? subpath.Substring("/content".Length) : subpath);
         }
 
         public IFileInfo GetFileInfo(string pathstr)
@@ -38,7 +38,7 @@ namespace Com.Lego.Flipper.Windows.Content.Providers
             }
             var path = pathstr.Split("/", System.StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
 
-            var lang = path[0];
+            var lang = path.FirstOrDefault();
             var fi = _fileProvider.GetFileInfo(string.Join("/", path));
             if (!fi.Exists)
             {
@@ -63,7 +63,8 @@ namespace Com.Lego.Flipper.Windows.Content.Providers
         // and are not available in offline mode.
         private IFileInfo GetEnhancedUnitsManifest(IFileInfo fi, string lang)
         {
-            dynamic json = JObject.Parse(new StreamReader(fi.CreateReadStream(), Encoding.UTF8).ReadToEnd());
+            using var reader = new StreamReader(fi.CreateReadStream(), Encoding.UTF8);
+            dynamic json = JObject.Parse(reader.ReadToEnd());
             foreach (var unit in json.units)
             {
                 var hasActivities = unit.activities.Count > 0;
