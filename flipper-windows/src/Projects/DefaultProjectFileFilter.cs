@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Com.Lego.Flipper.Windows.ClientRpcApi.Models;
@@ -15,7 +16,7 @@ namespace Com.Lego.Flipper.Windows.Projects
         }
 
         public string[] Apply(string[] paths) {
-            return paths.Where(p => _supportedExtensions.Contains(Path.GetExtension(p))).ToArray();
+            return paths.Where(p => _supportedExtensions.Contains(Path.GetExtension(p), StringComparer.OrdinalIgnoreCase)).ToArray();
         }
     }
 }

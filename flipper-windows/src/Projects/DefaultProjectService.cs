@@ -277,6 +277,7 @@ namespace Com.Lego.Flipper.Windows.Projects
             var file = _projectStorage.GetFileForPath(path);
 
             var meta = LoadMetaDataAsync(file).Result;
+            if (meta?.Manifest == null) return null;
             CopyManifestDataToFile(file, meta.Manifest);
 
             //   Check if new file is the same project as before

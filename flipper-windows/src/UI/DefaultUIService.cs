@@ -160,7 +160,7 @@ namespace Com.Lego.Flipper.Windows.UI
             {
                 var dialog = new OpenFileDialog();
                 dialog.Title = _textService.GetTranslation(key);
-                dialog.DefaultExt = $".{_opts.Extensions.First()}";
+                dialog.DefaultExt = $".{_opts.Extensions.First().Ext}";
                 dialog.Filter = GetFilter();
                 dialog.Multiselect = true;
 
@@ -180,7 +180,7 @@ namespace Com.Lego.Flipper.Windows.UI
             {
                 var dialog = new OpenFileDialog();
                 dialog.Title = _textService.GetTranslation(key);
-                dialog.DefaultExt = $".{_opts.Extensions.First()}";
+                dialog.DefaultExt = $".{_opts.Extensions.First().Ext}";
                 dialog.Filter = GetFilter(exts);
                 dialog.Multiselect = false;
 
