@@ -169,6 +169,8 @@ namespace Com.Lego.Flipper.Windows.Hub
 
         public void Dispose()
         {
+            _hostHardwareEnumerator.RemoveObserver(this);
+            _watcher.Stopped -= OnStopped;
             if (_watcher.Status == DeviceWatcherStatus.Started)
             {
                 _watcher.Stop();

@@ -82,7 +82,7 @@ internal class DefaultHubConnectionService : IHubConnectionService
 
         if (success)
         {
-            _activeConnections.TryAdd(deviceInfo.Id, activeConnection);
+            if (!_activeConnections.TryAdd(deviceInfo.Id, activeConnection)) activeConnection.Disconnect();
                 
             _observers?.Notify(o => o.OnDeviceConnectedAsync(new RpcNotifyHubConnectedParams(){Id=deviceInfo.Id}));
                 

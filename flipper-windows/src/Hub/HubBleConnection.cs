@@ -25,6 +25,7 @@ internal class HubBleConnection : IHubConnection
     private GattCharacteristic _transmitCharacteristic;
     private BleCharacteristicWriteMethodEnum _writeMethod;
     private GattDeviceService _service;
+    private BluetoothLEDevice _device;
     private DataWriter _dataWriter;
 
     // Hack to allow power code to sync up with hub etc.
@@ -41,7 +42,7 @@ internal class HubBleConnection : IHubConnection
     {
         _deviceId = deviceId;
         _connectionRetry = connectionRetry;
-        _logger = loggerFactory.CreateLogger<HubUsbConnection>();
+        _logger = loggerFactory.CreateLogger<HubBleConnection>();
     }
 
     /// <summary>
@@ -87,6 +88,8 @@ internal class HubBleConnection : IHubConnection
             _dataWriter = null;
             _service?.Dispose();
             _service = null;
+            _device?.Dispose();
+            _device = null;
         }
         catch (Exception e)
         {
@@ -143,9 +146,12 @@ internal class HubBleConnection : IHubConnection
         try
         {
             _writeMethod = parameters.BleService.WriteMethod;
-            var device = await BluetoothLEDevice.FromBluetoothAddressAsync(ulong.Parse(_deviceId));
+            if (_receiveCharacteristic != null) _receiveCharacteristic.ValueChanged -= Characteristic_ValueChanged;
+            _service?.Dispose();
+            _device?.Dispose();
+            _device = await BluetoothLEDevice.FromBluetoothAddressAsync(ulong.Parse(_deviceId));
 
-            var servicesResult = await device.GetGattServicesAsync();
+            var servicesResult = await _device.GetGattServicesAsync();
             if (servicesResult.Status != GattCommunicationStatus.Success) return false;
 
             _service = servicesResult.Services.Single(s => s.Uuid == new Guid(parameters.BleService.ServiceUuid));
@@ -181,7 +187,7 @@ internal class HubBleConnection : IHubConnection
                 if (status != GattCommunicationStatus.Success) return false;
             }
 
-            device.ConnectionStatusChanged += (device, e) =>
+            _device.ConnectionStatusChanged += (device, e) =>
             {
                 if (device.ConnectionStatus == BluetoothConnectionStatus.Disconnected)
                 {

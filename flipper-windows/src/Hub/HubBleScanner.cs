@@ -20,6 +20,7 @@ namespace Com.Lego.Flipper.Windows.Hub
         private BluetoothLEAdvertisementWatcher? _watcher;
         private readonly ConcurrentDictionary<ulong, IDeviceFound> _seen = new();
         private bool _isScanning;
+        private int _scanGeneration;
 
         private readonly Options _opts;
         
@@ -78,7 +79,7 @@ namespace Com.Lego.Flipper.Windows.Hub
 
                     if (string.IsNullOrEmpty(deviceFound.Name))
                     {
-                        var device = await BluetoothLEDevice.FromBluetoothAddressAsync(e.BluetoothAddress);
+                        using var device = await BluetoothLEDevice.FromBluetoothAddressAsync(e.BluetoothAddress);
                         deviceFound.Name = device?.Name;
                     }
 
@@ -97,6 +98,7 @@ namespace Com.Lego.Flipper.Windows.Hub
                             }
                             return new { Key = d.CompanyId.ToString(), Value = Convert.ToBase64String(bytes) };
                         })
+                        .DistinctBy(k => k.Key)
                         .ToDictionary(k => k.Key, v => v.Value);
 
                     deviceFound.Ble.Rssi = e.RawSignalStrengthInDBm;
@@ -124,9 +126,10 @@ namespace Com.Lego.Flipper.Windows.Hub
 
         private async void CheckForBluetooth()
         {
+            var generation = ++_scanGeneration;
             var wasEnabled = true;
             await Task.Delay(200);
-            while (_isScanning)
+            while (_isScanning && generation == _scanGeneration)
             {
                 var isEnabled = _hostHardwareEnumerator.HasEnabledBleRadio();
                 

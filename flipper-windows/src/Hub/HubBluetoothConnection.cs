@@ -92,6 +92,7 @@ namespace Com.Lego.Flipper.Windows.Hub
 
                     var rfcommService = rfcommServices.Services.First();
 
+                    _stream?.Dispose();
                     _stream = new StreamSocket();
 
                     await _stream.ConnectAsync(

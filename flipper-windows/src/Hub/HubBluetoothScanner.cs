@@ -19,6 +19,7 @@ namespace Com.Lego.Flipper.Windows.Hub
         private readonly Options _options;
         private readonly IBluetoothDeviceWatcher _watcher;
         private bool _isScanning = false;
+        private int _scanGeneration;
 
         private readonly IObserverableHelper<IHubBusScannerObserver> _observers;
         private readonly IHostHardwareEnumerator _hostHardwareEnumerator;
@@ -44,11 +45,12 @@ namespace Com.Lego.Flipper.Windows.Hub
 
         private async void CheckForBluetooth()
         {
+            var generation = ++_scanGeneration;
             bool wasEnabled = true;
 
             // A workaround to let Bluetooth device watcher load first
             await Task.Delay(200);
-            while (_isScanning)
+            while (_isScanning && generation == _scanGeneration)
             {
                 bool isEnabled = _hostHardwareEnumerator.HasEnabledBtRadio();
 

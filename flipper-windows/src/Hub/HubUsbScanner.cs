@@ -15,6 +15,7 @@ internal class HubUsbScanner : IHubBusScanner
     private readonly IUsbDeviceEnumerator _deviceEnumerator;
 
     private bool _scanning;
+    private int _scanGeneration;
 
     public HubUsbScanner(ILoggerFactory loggerFactory, IUsbDeviceEnumerator deviceEnumerator, IObserverableHelperFactory observerableHelperFactory)
     {
@@ -43,10 +44,11 @@ internal class HubUsbScanner : IHubBusScanner
     public void StartScan(RpcRequestHubStartScanParams parameters)
     {
         _scanning = true;
+        var generation = ++_scanGeneration;
             
         Task.Run(async () =>
         {
-            while (_scanning)
+            while (_scanning && generation == _scanGeneration)
             {
                 foreach (var device in GetDevices())
                 {
