@@ -14,7 +14,7 @@ namespace Com.Lego.Flipper.Windows.Util
 
         private readonly IObserverableHelper<IHostHardwareObserver> _observers;
 
-        private readonly object _sync;
+        private readonly object _sync = new object();
 
         private bool _currentBtEnabledState;
 
@@ -30,7 +30,6 @@ namespace Com.Lego.Flipper.Windows.Util
                 radio.StateChanged += OnRadioStateChanged;
             }
 
-            _sync = new object();
             lock (_sync)
             {
                 _currentBtEnabledState = HasEnabledBtRadio();

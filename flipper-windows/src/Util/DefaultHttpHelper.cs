@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 
@@ -19,12 +20,14 @@ namespace Com.Lego.Flipper.Windows.Util
 
         public async Task<HttpResponse<string>> DownloadFileAsync(string url, int timeoutSec)
         {
-            var task = _httpClient.GetAsync(url);
-            if (Task.WaitAny(new[] { task }, TimeSpan.FromSeconds(timeoutSec)) < 0)
+            using var cts = new CancellationTokenSource();
+            var task = _httpClient.GetAsync(url, cts.Token);
+            if (await Task.WhenAny(task, Task.Delay(TimeSpan.FromSeconds(timeoutSec))) != task)
             {
+                cts.Cancel();
                 throw new TimeoutException();
             }
-            var response = task.Result;
+            var response = await task;
             return new HttpResponse<string>
             {
                 Success = response.IsSuccessStatusCode,

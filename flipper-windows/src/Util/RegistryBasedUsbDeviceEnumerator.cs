@@ -13,15 +13,15 @@ namespace Com.Lego.Flipper.Windows.Util
 
             var portNames = SerialPort.GetPortNames();
 
-            var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\USB");
+            using var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\USB");
 
             foreach (var vendor in key.GetSubKeyNames())
             {
-                var vendorKey = key.OpenSubKey(vendor);
+                using var vendorKey = key.OpenSubKey(vendor);
                 foreach (var instance in vendorKey?.GetSubKeyNames() ?? new string[0])
                 {
-                    var deviceKey = vendorKey.OpenSubKey(instance);
-                    var paramsKey = deviceKey?.OpenSubKey("Device Parameters");
+                    using var deviceKey = vendorKey.OpenSubKey(instance);
+                    using var paramsKey = deviceKey?.OpenSubKey("Device Parameters");
 
                     var port = paramsKey?.GetValue("PortName") as string;
                     if (port != null && portNames.Contains(port))
